@@ -7,8 +7,9 @@ cd "$(dirname "$0")/.."
 dotnet build src -o bin -v q -nologo
 mcs -out:bin/AutoUnZipUpdater.exe stubs/AutoUnZipUpdater.cs
 mkdir -p "${MONO_REGISTRY_PATH:-/etc/mono/registry}/LocalMachine/software/microsoft/windows/currentversion/run"
-if [ "${1:-1.1}" != none ]; then
-    coproc python3 stubs/update-server.py 8080 "${1:-1.1}" bin/AutoUnZipUpdater.exe
+version=${1:-1.1}
+if [ "$version" != none ]; then
+    coproc python3 stubs/update-server.py 8080 "$version" bin/AutoUnZipUpdater.exe
     read -u "${COPROC[0]}" && trap "kill $COPROC_PID" EXIT
 fi
 http_proxy=http://127.0.0.1:8080 mono-service --no-daemon -l:bin/service.lock bin/AutoUnZipService.exe
