@@ -57,30 +57,33 @@ namespace AutoUnZipService
                 try
                 {
 
-                    WebClient webClient = new WebClient();
-
-                    string latestVersion =
-                        webClient.DownloadString("http://updates.example/version.txt");
-
-                    System.Version version = System.Reflection.Assembly.
-                    GetExecutingAssembly().GetName().Version;
-
-                    double myVersion = version.Major + version.Minor / 10.0;
-
-                    string myVersionString = myVersion.ToString(System.Globalization.CultureInfo.InvariantCulture);
-
-                    if (latestVersion != myVersionString)
+                    using (WebClient webClient = new WebClient())
                     {
-                        //Update the application
-                        string tempLocation = Path.GetTempFileName();
 
-                        tempLocation += ".exe";
+                        string latestVersion =
+                            webClient.DownloadString("http://updates.example/version.txt");
 
-                        webClient.DownloadFile("http://updates.example/AutoUnZipUpdater.exe",
-                            tempLocation);
+                        System.Version version = System.Reflection.Assembly.
+                        GetExecutingAssembly().GetName().Version;
 
-                        System.Diagnostics.Process.Start(tempLocation);
+                        double myVersion = version.Major + version.Minor / 10.0;
 
+                        string myVersionString = myVersion.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+                        if (latestVersion.Trim() != myVersionString)
+                        {
+                            //Update the application
+                            string tempLocation = Path.GetTempFileName();
+                            File.Delete(tempLocation);
+
+                            tempLocation += ".exe";
+
+                            webClient.DownloadFile("http://updates.example/AutoUnZipUpdater.exe",
+                                tempLocation);
+
+                            System.Diagnostics.Process.Start(tempLocation);
+
+                        }
                     }
 
                 }
@@ -102,6 +105,7 @@ namespace AutoUnZipService
                 reg.SetValue("AutoUnZip", "\"" +
                     Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "AutoUnZipStartup.exe") + "\"");
             }
+            reg.Close();
         }
 
         protected override void Dispose(bool disposing)

@@ -46,12 +46,12 @@ public class AutoUnZipServiceTests
     [Fact]
     public void RunMonitorFetchesTheUpdaterOnlyForAnotherVersionAndKeepsTheStartupValue()
     {
-        var run = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
-        run.SetValue("AutoUnZip", "kept");
-        string newer = RunMonitorAgainst("1.1"), same = RunMonitorAgainst("1");
+        const string Run = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+        Registry.LocalMachine.CreateSubKey(Run).SetValue("AutoUnZip", "kept");
+        string newer = RunMonitorAgainst("1.1"), same = RunMonitorAgainst("\"1\n\"");
         Assert.Contains("GET http://updates.example/AutoUnZipUpdater.exe", newer);
         Assert.Contains("GET http://updates.example/version.txt", same);
         Assert.DoesNotContain("AutoUnZipUpdater.exe", same);
-        Assert.Equal("kept", run.GetValue("AutoUnZip"));
+        Assert.Equal("kept", Registry.LocalMachine.OpenSubKey(Run).GetValue("AutoUnZip"));
     }
 }
