@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -99,7 +98,7 @@ namespace AutoUnZipService
 
             RegistryKey reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
 
-            if (!new List<string>(reg.GetValueNames()) .Contains("AutoUnZip"))
+            if (!reg.GetValueNames().Contains("AutoUnZip"))
             {
                 //register app to run at system start
                 reg.SetValue("AutoUnZip", "\"" +
